@@ -444,6 +444,12 @@ public class Ball_Behaviour : MonoBehaviour
         canLaunch = true;
     }
 
+    // Sent by the magnet button (ButtonMessage); switches the magnet pull on or off.
+    void magnetSwitch()
+    {
+        magnetOn = !magnetOn;
+    }
+
     private void OnCollisionEnter2D(Collision2D col)
     {
         // Squash and smoke play for every collision, including walls and the paddle.

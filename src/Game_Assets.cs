@@ -230,16 +230,16 @@ public static class Game_Assets {
     }
 
     /// <summary>
-    /// Each flag is set from the node named in its call, and the node names do not all match the
-    /// flag names. For example, paddleSizeUpBool reads "SpeedUp".
+    /// Each flag is set from the node that its own pickup writes in CrateDrops. For example,
+    /// paddleSizeUpBool reads "PaddleBig".
     /// </summary>
     private static void setBools ()
     {
         fireBallBool = ConvertToBoolean("Fireball");
-        paddleSizeUpBool = ConvertToBoolean("SpeedUp");
-        ballFasterBool = ConvertToBoolean("Lightning");
+        paddleSizeUpBool = ConvertToBoolean("PaddleBig");
+        ballFasterBool = ConvertToBoolean("SpeedUp");
         ballSlowerBool = ConvertToBoolean("SlowDown");
-        lightningBool = ConvertToBoolean("PaddleBig");
+        lightningBool = ConvertToBoolean("Lightning");
         addLifeBool = ConvertToBoolean("LifeAdd");
     }
 

@@ -358,6 +358,9 @@ public class Paddle_Movement_Script : MonoBehaviour
         int n = 0;
         int j = 0;
 
+        // Increment game analytics
+        gameManager.gameLightning++;
+
 
         // The spawner is disabled for the whole clear and re-enabled at the end.
         Game_Assets.brickSpawn.SetActive(false);
