@@ -307,7 +307,7 @@ public class Paddle_Movement_Script : MonoBehaviour
             float ratioTotal = xRatio + yRatio;
             Vector2 vel = ballRigidBody.velocity;
             vel.x = -1 * (Mathf.Abs(vel.x)) / ratioTotal;
-            vel.y = (combVel - vel.x);
+            vel.y = (combVel - Mathf.Abs(vel.x));
             ballRigidBody.velocity = vel;
         }
         else if (ballPos.x < paddlePos.x + paddleWidth / 4 && ballPos.x >= paddlePos.x - paddleWidth / 2)
@@ -317,7 +317,7 @@ public class Paddle_Movement_Script : MonoBehaviour
             float ratioTotal = xRatio + yRatio;
             Vector2 vel = ballRigidBody.velocity;
             vel.x = -1 * (Mathf.Abs(vel.x)) / ratioTotal;
-            vel.y = (combVel - vel.x);
+            vel.y = (combVel - Mathf.Abs(vel.x));
             ballRigidBody.velocity = vel;
 
         }
