@@ -18,6 +18,9 @@ public static class GameScene
         Walls();
         GameObject leftLight = Bumper("Left_Bumper", -1f);
         GameObject rightLight = Bumper("Right_Bumper", 1f);
+        // The button hints that GameObjectScaling puts over the bumpers.
+        new GameObject("LeftTut").tag = "LeftTut";
+        new GameObject("RightTut").tag = "RightTut";
         Paddle(leftLight, rightLight);
         Ball();
 

@@ -19,9 +19,9 @@ public static class HostAssets
     public const float BrickWidth = 0.7f;
 
     public static GameObject Drop, RocketExplosion, BombExplosion, CrackedBreak, Lightning, Transition, NextPhase, ScoreNotifier;
-    public static GameObject ComboEmitter, DustEmitter, StartEmitter, DeathEmitter, BrickBreak;
+    public static GameObject DustEmitter, StartEmitter, DeathEmitter, BrickBreak;
     /// <summary>
-    /// Brick_Spawner.clusterFormations: eight per theme, names containing the theme word. Pooled twice
+    /// Brick_Spawner.clusterFormations: ten per theme, names containing the theme word. Pooled twice
     /// each; Brick_Spawner.spawnNewStruct loops until it finds an inactive one of the theme, and a
     /// cleared cluster (or a bonus one) stays active until the phase ends, so the pool is kept large.
     /// </summary>
@@ -42,21 +42,25 @@ public static class HostAssets
     };
 
     /// <summary>
-    /// Cluster layouts, rows top to bottom: B plain brick, C chest, K cracked, E explosive, R rocket
-    /// (flies right through its row), '.' empty. Forest and Sky have no cracked sprites
-    /// (PhaseLevelHandler.changeAssets sets currentCracked01/02 only for Desert and Space), so K is a
-    /// plain brick there.
+    /// Cluster layouts, rows top to bottom: B plain brick, C chest, K cracked, E explosive, R rocket,
+    /// '.' empty. Forest and Sky have no cracked sprites (PhaseLevelHandler.changeAssets sets
+    /// currentCracked01/02 only for Desert and Space), so K is a plain brick there. The rocket sits at
+    /// the bottom of its column pointing up: hit from below, it flies up through the bricks above it
+    /// into the top wall (pointed sideways, it would sweep whole rows, and every brick adds 100
+    /// progress, which in a bonus phase starts bonus round after bonus round).
     /// </summary>
     static readonly (string name, string[] rows)[] Layouts =
     {
         ("Wall", new[] { "BBBBB", "BKCKB" }),
         ("Bomb", new[] { "BBB", "BEB", "BKB" }),
-        ("Rocket", new[] { "RBBBB", "BBKBB" }),
+        ("Rocket", new[] { "BBKBB", "BBRBB" }),
         ("Chain", new[] { "BEEB", "KBCB" }),
         ("Tower", new[] { "BKB", "BCB", "BKB", "BBB" }),
         ("Arrow", new[] { "..B..", ".BKB.", "BBCBB" }),
-        ("Launcher", new[] { "BBKBB", "RBBBB" }),
+        ("Checker", new[] { "BKBK", "KBCB", "BKBK" }),
         ("Bombs", new[] { "BBBBB", "EBKBE" }),
+        ("Stairs", new[] { "B....", "BB...", "BBK..", "BBBBC" }),
+        ("Pillars", new[] { "B.B.B", "K.E.K", "B.C.B" }),
     };
 
     public static void Make()
@@ -115,7 +119,7 @@ public static class HostAssets
     static void MakeResources()
     {
         const string fx = "Prefabs/Particle_Effects/";
-        ComboEmitter = Register(fx + "emitterCombo03", Emitter("emitterCombo03"));
+        Register(fx + "emitterCombo03", Emitter("emitterCombo03"));
         DeathEmitter = Register(fx + "emitterDeath", Emitter("emitterDeath"));
         DeathEmitter.tag = "Death Emitter"; // Ball_Behaviour hides every "Death Emitter" before using the pooled one
         DustEmitter = Register(fx + "emitterDust", Emitter("emitterDust"));
@@ -337,7 +341,8 @@ public static class HostAssets
 
         if (kind == 'R')
         {
-            // Kinematic until the ball hits it; no gravity once it flies.
+            // Kinematic until the ball hits it; no gravity once it flies along its local x, turned up.
+            b.transform.localRotation = Quaternion.Euler(0f, 0f, 90f);
             Rigidbody2D body = b.AddComponent<Rigidbody2D>();
             body.isKinematic = true;
             body.gravityScale = 0f;

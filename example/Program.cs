@@ -156,6 +156,17 @@ static class Program
         target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
     }
 
+    /// <summary>Hidden by a CanvasGroup faded to nothing, on the object or above it.</summary>
+    static bool Faded(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0f) return true;
+        }
+        return false;
+    }
+
     static string OneLine(string s) { return s.Replace("\n", "\\n"); }
 
     /// <summary>The screen as text: the scene, every visible text, then the game manager's figures.</summary>
@@ -164,7 +175,7 @@ static class Program
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
         foreach (GameObject go in EngineHost.LiveObjects())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!go.activeInHierarchy || Faded(go.transform)) continue;
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled && text.text.Length > 0) Console.WriteLine("  " + go.name + ": " + OneLine(text.text));
             TextMesh mesh = go.GetComponent<TextMesh>();
@@ -175,10 +186,29 @@ static class Program
         PhaseLevelHandler phase = PhaseLevelHandler.instance;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "lives {0} | score {1} | progress {2}/{3} | phase {4} | ball speed {5:F2}",
             gm.lives, gm.numericScore, gm.progress, phase == null ? 0 : phase.pointsForTransition, gm.phases, gm.minBallSpeed));
+        if (phase != null)
+        {
+            Console.WriteLine("theme " + phase.currentLevel + (phase.bonus ? " | bonus" : "") + (phase.reverse ? " | reverse" : ""));
+        }
+        if (gm.soundMngr != null)
+        {
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "music {0} at {1:F2} | effects at {2:F2}",
+                gm.soundMngr.musicPlayer.clip == null ? "none" : gm.soundMngr.musicPlayer.clip.name, gm.soundMngr.musicPlayer.volume, gm.soundMngr.brickBreak.volume));
+        }
         if (SceneManager.GetActiveScene().name == "Game" && gm.paddle != null && gm.Ball != null)
         {
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} | ball ({1:F2}, {2:F2}) | time scale {3}",
-                gm.paddle.transform.position.x, gm.Ball.transform.position.x, gm.Ball.transform.position.y, Time.timeScale));
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} | ball ({1:F2}, {2:F2}) | time scale {3}{4}",
+                gm.paddle.transform.position.x, gm.Ball.transform.position.x, gm.Ball.transform.position.y, Time.timeScale,
+                GameObject.Find("Tutorial UI") != null ? " | control hints shown" : ""));
+            string clusters = "";
+            foreach (Transform cluster in gm.Brick_Manager.transform)
+            {
+                if (!cluster.gameObject.activeSelf) continue;
+                int bricks = 0;
+                foreach (Transform brick in cluster) if (brick.gameObject.activeSelf) bricks++;
+                clusters += string.Format(CultureInfo.InvariantCulture, " [{0} x {1:F1} bricks {2} scale {3:F1}]", cluster.name, cluster.position.x, bricks, cluster.localScale.x);
+            }
+            Console.WriteLine("clusters:" + clusters);
         }
     }
 }

@@ -169,16 +169,15 @@ public static class TitleScene
         GameObject instructions = Img(ui, "Instructions", typeof(Animator)).gameObject;
         Label(instructions, "InstructionsText", "");
 
-        // The upgrade/launch tutorial pop-up, and the control hints ("Tutorial UI").
+        // The tutorial pop-up (its Animator slides it away), and "Tutorial UI", the control hints
+        // that the ball hides on launch.
         GameObject tutorialPopup = Wire.UI(ui, "TutorialPopup", typeof(Animator));
         Image tutorialImg = Img(tutorialPopup, "TutorialImage");
         Text tutorialText = Label(tutorialPopup, "TutorialText", "");
-        GameObject leftHint = Wire.UI(ui, "LeftHint");
-        leftHint.tag = "LeftTut";
-        GameObject rightHint = Wire.UI(ui, "RightHint");
-        rightHint.tag = "RightTut";
-        GameObject dragHint = Wire.UI(ui, "TutorialDragging");
         GameObject tutorialUI = Wire.UI(ui, "Tutorial UI");
+        GameObject leftHint = Wire.UI(tutorialUI, "LeftHint");
+        GameObject rightHint = Wire.UI(tutorialUI, "RightHint");
+        GameObject dragHint = Wire.UI(tutorialUI, "TutorialDragging");
         Tutorial_UI_Script hints = tutorialUI.AddComponent<Tutorial_UI_Script>();
         hints.Left = leftHint;
         hints.Right = rightHint;
