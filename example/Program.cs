@@ -113,6 +113,7 @@ static class Program
                 break;
             case "show":
                 Show();
+                Console.WriteLine();
                 break;
             default:
                 throw new Exception("unknown command " + w[0]);
@@ -197,9 +198,9 @@ static class Program
         }
         if (SceneManager.GetActiveScene().name == "Game" && gm.paddle != null && gm.Ball != null)
         {
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} | ball ({1:F2}, {2:F2}) | time scale {3}{4}",
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} size {5} | ball ({1:F2}, {2:F2}) | time scale {3}{4}",
                 gm.paddle.transform.position.x, gm.Ball.transform.position.x, gm.Ball.transform.position.y, Time.timeScale,
-                GameObject.Find("Tutorial UI") != null ? " | control hints shown" : ""));
+                GameObject.Find("Tutorial UI") != null ? " | control hints shown" : "", gm.paddle_Size));
             string clusters = "";
             foreach (Transform cluster in gm.Brick_Manager.transform)
             {
@@ -209,6 +210,23 @@ static class Program
                 clusters += string.Format(CultureInfo.InvariantCulture, " [{0} x {1:F1} bricks {2} scale {3:F1}]", cluster.name, cluster.position.x, bricks, cluster.localScale.x);
             }
             Console.WriteLine("clusters:" + clusters);
+            string drops = "";
+            foreach (GameObject go in EngineHost.LiveObjects())
+            {
+                if (go.activeInHierarchy && go.GetComponent<CrateDrops>() != null)
+                {
+                    drops += string.Format(CultureInfo.InvariantCulture, " ({0:F2}, {1:F2})", go.transform.position.x, go.transform.position.y);
+                }
+            }
+            if (drops.Length > 0) Console.WriteLine("drops:" + drops);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "ball power {0} | cooldowns: ball {1} paddle {2}", gm.ballScript.powerUpType,
+                Game_Assets.bpcoolDown.enabled ? Game_Assets.bpcoolDownBG.sprite.name + " " + Game_Assets.bpcoolDown.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "off",
+                Game_Assets.ppcoolDown.enabled ? Game_Assets.ppcoolDownBG.sprite.name + " " + Game_Assets.ppcoolDown.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "off"));
+        }
+        GameObject slide = GameObject.Find("Slide");
+        if (slide != null)
+        {
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Slide at ({0:F2}, {1:F2})", slide.transform.position.x, slide.transform.position.y));
         }
     }
 }
