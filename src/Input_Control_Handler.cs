@@ -67,7 +67,7 @@ public static class Input_Control_Handler
         if (Input.GetKeyDown(KeyCode.P))
         {
             // The shrink power-up uses a fixed 3 second duration instead of a manager setting.
-            UpgradeHandler.PaddlePowerUp(3f, Game_Assets.paddleSmall);
+            UpgradeHandler.PaddlePowerUp(-3f, Game_Assets.paddleSmall);
             Singleton<Game_Manager_Script>.instance.paddleMovement.SizeDec();
         }
         if (Input.GetKeyDown(KeyCode.L))

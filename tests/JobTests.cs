@@ -140,3 +140,86 @@ public class PlayJobs
         Assert.Equal(-12f, Screen.Number(s[1], @"Slide at \([-\d.]+, ([-\d.]+)\)"));
     }
 }
+
+// ---------- issue 5: phases, the bonus phase, power-ups ----------
+
+public class PhaseJobs
+{
+    [Fact]
+    public void PhasesChangeThemeMusicAndSpeedAndSometimesReverse()
+    {
+        string[] s = Screen.Shows(Host.Run(Screen.Start + "press S\nwait 6\nshow\npress D\nwait 6\nshow\npress K\nwait 6\nshow\nwait 6\nshow\n"));
+        Assert.Contains("Phase Text: PHASE 2", s[0]);
+        Assert.Contains("theme Space", s[0]);
+        Assert.Contains("music spaceMusic", s[0]);
+        Assert.Contains("PhaseText: 2", s[0]);
+        Assert.Contains("theme Desert", s[1]);
+        Assert.Contains("ball speed 8.00", s[1]);
+        Assert.Contains("Phase Text: PHASE 4", s[2]);
+        Assert.Contains("ball speed 9.00", s[2]);   // +1 from phase 3 on
+        Assert.Contains("theme Sky | reverse", s[2]);   // seed 1 reverses phase 4
+        Assert.Contains("TutorialText: LET'S GO THE\\nOTHER WAY", s[2]);
+        float[] xs = Regex.Matches(s[3], @"Cluster\(Clone\) x ([-\d.]+)").Select(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        Assert.NotEmpty(xs);
+        Assert.All(xs, x => Assert.True(x < 0f, s[3]));   // they come in from the left
+
+        string played = Host.AutoPlay(Host.NewData(), 60);   // reaching 25 in play
+        Assert.Contains("Phase Text: PHASE 2", played);
+        Assert.Matches(@"progress \d+/28 \| phase 2", played);
+    }
+
+    [Fact]
+    public void FifthPhaseIsABonusPhaseThatTimesOut()
+    {
+        string[] s = Screen.Shows(Host.Run(Screen.Start + "press S\nwait 6\npress D\nwait 6\npress K\nwait 6\npress F\nwait 6\nshow\npress Space\nwait 1\nshow\nwait 3\nshow\nwait 21\nshow\nwait 6\nshow\n"));
+        Assert.Contains("Phase Text: BONUS PHASE", s[0]);
+        Assert.Contains("TutorialText: EARN EXTRA\\nPOINTS", s[0]);
+        Assert.DoesNotContain("ProgressText", s[0]);
+        Assert.Contains("| bonus", s[0]);
+        Assert.Contains("BonusTimerText: 27", s[0]);
+        foreach (string x in new[] { "-6.0", "0.0", "6.0" }) Assert.Contains("Cluster(Clone) x " + x + " ", s[0]);
+        Assert.Contains("(world): +50", s[1]);
+        Assert.Equal(0, Screen.Number(s[1], @"score (\d+)") % 50);
+        Assert.Contains("BonusTimerText: 23", s[2]);
+        foreach (string x in new[] { "-6.0", "0.0", "6.0" }) Assert.Contains("Cluster(Clone) x " + x + " ", s[2]);   // still
+        Assert.Contains("BonusTimerText: 2", s[3]);
+        Assert.Contains("phase 6", s[4]);
+        Assert.Contains("ProgressText: 0/25", s[4]);   // the threshold from before the bonus
+        Assert.DoesNotContain("| bonus", s[4]);
+    }
+
+    [Fact]
+    public void DebugPowerUpsApplyAndWearOff()
+    {
+        string[] s = Screen.Shows(Host.Run(Screen.Start + "press Space\nwait 0.3\npress Z\nwait 0.1\nshow\nwait 10\nshow\n" +
+            "press B\nwait 0.1\nshow\nwait 7\nshow\npress I\nwait 0.1\nshow\nwait 11\nshow\npress P\nwait 0.1\nshow\nwait 3.5\nshow\n" +
+            "press L\nwait 0.2\nshow\npress U\nshow\npress X\nwait 0.1\nshow\n"));
+        float before = 8f + 0.3f / 6f;
+        Assert.Equal(before + 2.5f, Screen.Number(s[0], @"ball speed ([\d.]+)"), 1);
+        Assert.Contains("cooldowns: ball upgrades01_9", s[0]);
+        Assert.Equal(before, Screen.Number(s[1], @"ball speed ([\d.]+)"), 1);
+        Assert.Contains("ball power fireball | cooldowns: ball upgrades01_12", s[2]);
+        Assert.Contains("ball power none | cooldowns: ball off", s[3]);
+        Assert.Contains("size 6", s[4]);
+        Assert.Contains("paddle upgrades01_1", s[4]);
+        Assert.Contains("size 3", s[5]);
+        Assert.Contains("size 2", s[6]);
+        Assert.Contains("size 3", s[7]);
+        Assert.Matches(@"\(world\): \+\d+", s[8]);
+        Assert.True(Screen.Number(s[8], @"progress (\d+)/") > Screen.Number(s[7], @"progress (\d+)/"), s[8]);
+        Assert.Contains("TutorialText: UPGRADE\\n\\nFASTER BALL", s[9]);
+        Assert.Equal(Screen.Number(s[9], @"ball speed ([\d.]+)") - 3f, Screen.Number(s[10], @"ball speed ([\d.]+)"), 1);
+    }
+
+    [Fact]
+    public void FirstCatchOfAPowerUpShowsItsTutorialOnceAcrossRuns()
+    {
+        string data = Host.NewData();
+        string first = Host.AutoPlay(data, 120);
+        Assert.Contains("TutorialText: UPGRADE\\nSLOWER BALL", first);
+        Assert.Contains("<SlowDown>True</SlowDown>", File.ReadAllText(Path.Combine(data, "saveData.txt")));
+        string second = Host.AutoPlay(data, 120);   // the same play again, on the same save
+        Assert.Contains("ball power speed", second);
+        Assert.DoesNotContain("UPGRADE\\nSLOWER BALL", second);
+    }
+}
