@@ -120,8 +120,9 @@ public class AdManager : MonoBehaviour, IRevMobListener {
         Game_Assets.PauseFade.GetComponent<Image>().color = new Color(0, 0, 0, 0);
         Singleton<Game_Manager_Script>.instance.soundMngr.fadeOut();
         Singleton<Game_Manager_Script>.instance.soundMngr.fadeIn();
-        Singleton<Game_Manager_Script>.instance.pauseflag = false;
-        // Pause is called with pauseflag set to false, which resumes play after the ad.
+        Singleton<Game_Manager_Script>.instance.pauseflag = true;
+        // Pause is called with pauseflag set to true, which takes its resume branch: the
+        // countdown runs and play goes on after the ad.
         Singleton<Game_Manager_Script>.instance.Pause();
         Game_Assets.Instructions.SetActive(false);
         // Turning the object off and on again restarts its Animator before the Paused flag is set.

@@ -84,7 +84,7 @@ sealed class Session : System.IDisposable
         for (float t = 0; t < seconds; t += 0.1f)
         {
             string screen = Show();
-            if (screen.Contains("WATCH AN AD")) { Send("click YesButton"); Send("wait 2"); Send("click XButton"); }
+            if (screen.Contains("WATCH AN AD")) { Send("click YesButton"); Send("wait 5"); }
             var ball = System.Text.RegularExpressions.Regex.Match(screen, @"ball \(([-\d.]+), ([-\d.]+)\)");
             if (ball.Success)
             {

@@ -223,3 +223,188 @@ public class PhaseJobs
         Assert.DoesNotContain("UPGRADE\\nSLOWER BALL", second);
     }
 }
+
+// ---------- issue 6: lives, menus, screens, analytics ----------
+
+public class MenuJobs
+{
+    /// <summary>A run that takes one faster-ball power-up and loses its three balls: the ad question shows.</summary>
+    const string LoseAllLives = Screen.Start + "press Z\npress Space\nwait 30\nshow\npress Space\nwait 30\nshow\npress Space\nwait 30\nshow\n";
+    const string ToGameOver = LoseAllLives + "click NoButton\nwait 3\nshow\n";
+
+    static string Save(string data) { return File.ReadAllText(Path.Combine(data, "saveData.txt")); }
+    static string[] Analytics(string data) { return File.ReadAllLines(Path.Combine(data, "mixpanel.jsonl")); }
+
+    [Fact]
+    public void OpeningTheGameCopiesTheSaveAndReportsTheInstallOnce()
+    {
+        string data = Host.NewData();
+        string first = Host.Run("wait 2\nshow\n", data);
+        Assert.Contains("scene: Title Screen", first);
+        Assert.Contains("Revmob started", first);
+        Assert.Contains("GG session started", first);
+        Assert.Contains("music menuMusic", first);
+        Assert.Contains("<HighScore>0</HighScore>", Save(data));
+        Assert.Contains(Analytics(data), l => l.Contains("\"Fresh Install\""));
+        Assert.Contains(Analytics(data), l => l.Contains("\"Current Version\""));
+        int lines = Analytics(data).Length;
+        Host.Run("wait 1\n", data);
+        string[] again = Analytics(data).Skip(lines).ToArray();
+        Assert.DoesNotContain(again, l => l.Contains("Fresh Install"));
+        Assert.Contains(again, l => l.Contains("\"Current Version\""));
+    }
+
+    [Fact]
+    public void LosingEveryBallAsksForTheAdAndNoEndsTheGame()
+    {
+        string[] s = Screen.Shows(Host.Run(ToGameOver));
+        Assert.Contains("lives 2", s[0]);
+        Assert.Contains("TutorialText: ONE LIFE LEFT", s[1]);
+        Assert.Contains("ConfirmationText: WATCH AN AD\\nFOR\\n3 EXTRA LIVES", s[2]);
+        Assert.Contains("time scale 0", s[2]);
+        Assert.Contains("scene: Game Over", s[3]);
+    }
+
+    [Fact]
+    public void WatchingTheAdGivesThreeMoreLives()
+    {
+        string output = Host.Run(LoseAllLives + "click YesButton\nwait 2\nshow\nwait 3\nshow\n");
+        string[] s = Screen.Shows(output);
+        Assert.Contains("RevMob: showing a rewarded video ad", output);
+        Assert.Contains("lives 3", s[3]);
+        Assert.Contains("ball (0.00, -4.05)", s[3]);
+        Assert.Contains("time scale 1", s[4]);
+        Assert.Contains("scene: Game", s[4]);
+    }
+
+    [Fact]
+    public void PauseFreezesPlayAndResumesAfterACountdown()
+    {
+        string[] s = Screen.Shows(Host.Run(Screen.Start + "press Space\nwait 0.5\nclick PauseButton\nshow\nslide MusicVol 0.3\nslide SFXVol 0.2\nshow\nwait 1\nshow\n" +
+            "click PauseButton\nshow\nwait 1\nshow\nwait 1\nshow\nwait 1.5\nshow\n"));
+        Assert.Contains("PauseText: PAUSED", s[0]);
+        Assert.Contains("time scale 0", s[0]);
+        Assert.Contains("music forestMusic at 0.10", s[0]);
+        Assert.Contains("music forestMusic at 0.30 | effects at 0.20", s[1]);
+        Assert.Equal(Screen.Number(s[0], @"ball \(([-\d.]+),"), Screen.Number(s[2], @"ball \(([-\d.]+),"));
+        Assert.Contains("PauseCounter: 3", s[3]);
+        Assert.Contains("PauseCounter: 2", s[4]);
+        Assert.Contains("PauseCounter: 1", s[5]);
+        Assert.Contains("time scale 1", s[6]);
+        Assert.NotEqual(Screen.Number(s[2], @"ball \(([-\d.]+),"), Screen.Number(s[6], @"ball \(([-\d.]+),"));
+    }
+
+    [Fact]
+    public void RestartAndHomeAskFirstThenStartOver()
+    {
+        string output = Host.Run(Screen.Start + "press Space\nwait 3\nclick PauseButton\nclick RestartButton\nshow\nclick YesButton\nwait 3\nshow\n" +
+            "press Space\nwait 3\nclick PauseButton\nclick HomeButton\nshow\nclick YesButton\nwait 3\nshow\nclick StartButton\nwait 4\nshow\n");
+        string[] s = Screen.Shows(output);
+        Assert.Contains("ConfirmationText: RESTART\\nPROGRESS WILL BE LOST", s[0]);
+        Assert.Contains("scene: Game", s[1]);
+        Assert.Contains("ScoreText: 000000000", s[1]);
+        Assert.Contains("LivesText: 3x", s[1]);
+        Assert.Contains("ConfirmationText: GO HOME\\nPROGRESS WILL BE LOST", s[2]);
+        Assert.True(Screen.Number(s[2], @"score (\d+)") > 0, s[2]);
+        Assert.Contains("scene: Title Screen", s[3]);
+        Assert.Contains("score 0 | progress 0/", s[3]);
+        Assert.Contains("scene: Game", s[4]);
+        Assert.Contains("TutorialText: TAP TO LAUNCH", s[4]);
+    }
+
+    [Fact]
+    public void GameOverScreenKeepsBestsAndTotalsInTheSave()
+    {
+        string data = Host.NewData();
+        string output = Host.Run(ToGameOver + "click CreditsButton\nshow\nclick CreditsButton\nshow\n", data);
+        string[] s = Screen.Shows(output);
+        int score = (int)Screen.Number(s[3], @"lives 0 \| score (\d+)");
+        Assert.Contains("Your Score: 1 PHASES", s[3]);
+        Assert.Contains("Your Numeric Score: " + score, s[3]);
+        Assert.Contains("<HighScore>" + score + "</HighScore>", Save(data));
+        Assert.Contains("<MostPhases>1</MostPhases>", Save(data));
+        Assert.Contains("<TotSpeedUp>1</TotSpeedUp>", Save(data));
+        Assert.Single(Analytics(data), l => l.Contains("\"event\":\"GamePlay\""));
+        Assert.Contains("CreditsText: GAMES GRAPHICS AND MEDIA\\nGRAPHICS", s[4]);
+        Assert.Contains("Board Title: RESULTS", s[5]);
+
+        // A second, shorter game keeps the best score but adds its power-up to the totals.
+        string[] again = Screen.Shows(Host.Run(Screen.Start + "press Z\nwait 1\nclick PauseButton\nclick HomeButton\nclick YesButton\nwait 3\n" +
+            "click StartButton\nwait 4\npress Space\nwait 30\npress Space\nwait 30\npress Space\nwait 30\nclick NoButton\nwait 3\nshow\n", data));
+        Assert.Contains("High Numeric Score: " + score, again[0]);
+        Assert.Contains("<HighScore>" + score + "</HighScore>", Save(data));
+        Assert.Contains("<TotSpeedUp>2</TotSpeedUp>", Save(data));
+
+        string[] buttons = Screen.Shows(Host.Run(ToGameOver + "click ResetScoreButton\nwait 1\nshow\nclick ReplayButton\nwait 3\nshow\n"));
+        Assert.Contains("Your Numeric Score: 0", buttons[4]);
+        Assert.Contains("scene: Game", buttons[5]);
+        Assert.Contains("TutorialText: TAP TO LAUNCH", buttons[5]);
+    }
+
+    [Fact]
+    public void ShareButtonsOpenTheirUrlsWithTheEscapedScore()
+    {
+        string output = Host.Run(ToGameOver + "click FacebookButton\nclick TwitterButton\n");
+        int progress = (int)Screen.Number(Screen.Shows(output)[3], @"progress (\d+)/");
+        string message = "My+last+score+was%3A+" + progress + "+Can+you+beat+it%3F";
+        Assert.Contains("Application.OpenURL: https://www.facebook.com/dialog/feed?", output);
+        Assert.Contains("&name=" + message + "&caption=", output);
+        Assert.Contains("Application.OpenURL: http://twitter.com/intent/tweet?text=" + message, output);
+    }
+
+    [Fact]
+    public void GameOverReportsTheScoreToTheLeaderboard()
+    {
+        string output = Host.Run(ToGameOver);
+        int progress = (int)Screen.Number(Screen.Shows(output)[3], @"progress (\d+)/");
+        Assert.Contains("==iOS GC authenticate OK", output);
+        Assert.Contains("==iOS GC report score ok: " + progress, output);
+    }
+
+    [Fact]
+    public void RecordsShowTheTotalsAndLeadBackToTheTitle()
+    {
+        string data = Host.NewData();
+        string[] s = Screen.Shows(Host.Run(ToGameOver + "click MenuButton\nwait 3\nclick RecordsButton\nwait 1\nshow\nclick CreditsButton\nshow\n" +
+            "click CreditsButton\nclick MenuButton\nwait 3\nshow\nclick StartButton\nwait 4\nshow\n", data));
+        int score = (int)Screen.Number(s[3], @"lives 0 \| score (\d+)");
+        Assert.Contains("scene: Achievements", s[4]);
+        Assert.Contains("SpeedUpTotal: X1", s[4]);
+        Assert.Contains("FireballTotal: X0", s[4]);
+        Assert.Contains("HighScoreTotal: " + score, s[4]);
+        Assert.Contains("PhasesTotal: 1", s[4]);
+        Assert.Contains("Board Title: CREDITS", s[5]);
+        Assert.Contains("scene: Title Screen", s[6]);
+        Assert.Contains("TutorialText: TAP TO LAUNCH", s[7]);
+        Assert.Equal(2, Analytics(data).Count(l => l.Contains("\"event\":\"GamePlay\"")));
+    }
+
+    [Fact]
+    public void TitleSettingsResetsTheSaveAndCreditsToggle()
+    {
+        string data = Host.NewData();
+        Host.Run(ToGameOver, data);
+        Assert.DoesNotContain("<HighScore>0</HighScore>", Save(data));
+        string[] s = Screen.Shows(Host.Run("click SettingsButton\nclick CreditsButton\nshow\nclick CreditsButton\nshow\n", data));
+        Assert.Contains("<HighScore>0</HighScore>", Save(data));
+        Assert.Contains("<TotSpeedUp>0</TotSpeedUp>", Save(data));
+        Assert.Contains("CreditsBoard: CREDITS", s[0]);
+        Assert.DoesNotContain("CreditsBoard", s[1]);
+    }
+
+    [Fact]
+    public void SettingsScreenShowsItsValuesAndStartsTheGameWithThem()
+    {
+        string[] s = Screen.Shows(Host.Run("show\nslide PaddleSizeSlider 5\nslide BallSpeedSlider 12\ntoggle SwipeToggle on\nwait 0.1\nshow\n" +
+            "click SettingsStartButton\nwait 0.5\nshow\nwait 1\nshow\n"));
+        Assert.Contains("PaddleSizeValue: 3", s[0]);
+        Assert.Contains("Ball_SpeedValue: 8", s[0]);
+        Assert.Contains("PaddleSizeValue: 5", s[1]);
+        Assert.Contains("Ball_SpeedValue: 12", s[1]);
+        Assert.Contains("scene: Title Screen", s[2]);
+        Assert.Contains("ball speed 12.00", s[2]);
+        Assert.Contains("scene: Game", s[3]);
+        Assert.Contains("size 5", s[3]);
+        Assert.DoesNotContain("LivesText", s[1]);
+    }
+}

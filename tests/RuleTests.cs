@@ -18,7 +18,7 @@ public class InProcessCollection { }
 /// </summary>
 public abstract class InProcess
 {
-    static readonly string Folder = Path.Combine(Path.GetTempPath(), "brick-rules", Guid.NewGuid().ToString("N"));
+    protected static readonly string Folder = Path.Combine(Path.GetTempPath(), "brick-rules", Guid.NewGuid().ToString("N"));
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
 
     static InProcess()
@@ -250,6 +250,22 @@ public class AnalyticsRules : InProcess
         Assert.Equal(1.5f, merged["totalMinutesPlayed"]);
         Assert.Equal("Sky", merged["level"]);
         Assert.Throws<ArgumentException>(() => MixpanelEventFactory.AppendDatas(new AnalyticsData[] { new PlayerData(), new PlayerData() }));
+    }
+
+    [Fact]
+    public void GamePlayIsWrittenWithTheSuperPropertiesOfTheMoment()
+    {
+        string file = Path.Combine(Folder, "mixpanel.jsonl");
+        MixpanelController.AddSuperProperties("Theme", "Sky");
+        MixpanelController.GamePlay(true);
+        MixpanelController.RemoveSuperProperties("Theme");
+        MixpanelController.GamePlay(false);
+        string[] last = File.ReadAllLines(file).TakeLast(2).ToArray();
+        Assert.Contains("\"event\":\"Game Play\"", last[0]);
+        Assert.Contains("\"Replay\":true", last[0]);
+        Assert.Contains("\"Theme\":\"Sky\"", last[0]);
+        Assert.Contains("\"Replay\":false", last[1]);
+        Assert.DoesNotContain("Theme", last[1]);
     }
 
     [Fact]
