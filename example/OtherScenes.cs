@@ -10,55 +10,48 @@ public static class OtherScenes
 {
     public static void BuildGameOver()
     {
-        TitleScene.MainCamera();
-        GameObject board = Wire.UI(null, "Game Over Board", typeof(Canvas));
-        TitleScene.Label(board, "Board Title", "RESULTS");
-        GameObject results = Wire.UI(board, "Results");
-        foreach (string name in new[] { "Your Score", "High Score", "Your Numeric Score", "High Numeric Score" })
-        {
-            TitleScene.Label(results, name, "");
-        }
-        GameObject credits = Wire.UI(board, "CreditsScroll");
-        Text creditsText = TitleScene.Label(credits, "CreditsText", "");
-        credits.SetActive(false);
-        GameObject social = Social(board);
-
-        Game_Over_Score score = board.AddComponent<Game_Over_Score>();
-        Wire.Set(score, "socialMediaButtons", social);
-        Wire.Set(score, "creditsScroll", credits);
-        Wire.Set(score, "results", results);
-        Wire.Set(score, "creditsText", creditsText);
-        TitleScene.Button(board, "CreditsButton", score.ToggleCredits);
-        TitleScene.Button(board, "ResetScoreButton", score.ResetScore);
+        Game_Over_Score score = Board<Game_Over_Score>("Game Over Board", "Your Score", "High Score", "Your Numeric Score", "High Numeric Score");
+        TitleScene.Button(score.gameObject, "CreditsButton", score.ToggleCredits);
+        TitleScene.Button(score.gameObject, "ResetScoreButton", score.ResetScore);
 
         new GameObject("Leaderboard", typeof(Game_Center_Leaderboard));
     }
 
     public static void BuildAchievements()
     {
+        Achievement_Handler records = Board<Achievement_Handler>("Records Board", "FireballTotal", "SpeedUpTotal", "LightningTotal", "SpeedDownTotal",
+                                                                 "BigPaddleTotal", "LifeUpTotal", "HighScoreTotal", "PhasesTotal");
+        // Achievement_Handler.Awake finds "MenuButton" by name; it goes back to the title.
+        Button menu = TitleScene.Button(records.gameObject, "MenuButton", records.gotoTitle);
+        Wire.Set(records, "menuButton", menu.gameObject);
+        TitleScene.Button(records.gameObject, "CreditsButton", records.ToggleCredits);
+    }
+
+    /// <summary>
+    /// A results board with the camera: its title, the named result texts, the hidden credits
+    /// scroll and the share buttons, wired into the board script's fields of those names.
+    /// </summary>
+    static T Board<T>(string name, params string[] texts) where T : MonoBehaviour
+    {
         TitleScene.MainCamera();
-        GameObject board = Wire.UI(null, "Records Board", typeof(Canvas));
+        GameObject board = Wire.UI(null, name, typeof(Canvas));
         TitleScene.Label(board, "Board Title", "RESULTS");
         GameObject results = Wire.UI(board, "Results");
-        foreach (string name in new[] { "FireballTotal", "SpeedUpTotal", "LightningTotal", "SpeedDownTotal",
-                                        "BigPaddleTotal", "LifeUpTotal", "HighScoreTotal", "PhasesTotal" })
+        foreach (string text in texts)
         {
-            TitleScene.Label(results, name, "");
+            TitleScene.Label(results, text, "");
         }
         GameObject credits = Wire.UI(board, "CreditsScroll");
         Text creditsText = TitleScene.Label(credits, "CreditsText", "");
         credits.SetActive(false);
         GameObject social = Social(board);
 
-        Achievement_Handler records = board.AddComponent<Achievement_Handler>();
-        Wire.Set(records, "socialMediaButtons", social);
-        Wire.Set(records, "creditsScroll", credits);
-        Wire.Set(records, "results", results);
-        Wire.Set(records, "creditsText", creditsText);
-        // Achievement_Handler.Awake finds "MenuButton" by name; it goes back to the title.
-        Button menu = TitleScene.Button(board, "MenuButton", records.gotoTitle);
-        Wire.Set(records, "menuButton", menu.gameObject);
-        TitleScene.Button(board, "CreditsButton", records.ToggleCredits);
+        T script = board.AddComponent<T>();
+        Wire.Set(script, "socialMediaButtons", social);
+        Wire.Set(script, "creditsScroll", credits);
+        Wire.Set(script, "results", results);
+        Wire.Set(script, "creditsText", creditsText);
+        return script;
     }
 
     /// <summary>The share buttons (SocialIntegrationHandler).</summary>
