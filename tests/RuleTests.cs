@@ -424,6 +424,28 @@ public class CrateDropRules : InProcess
 }
 
 [Collection("InProcess")]
+public class ComboRules : InProcess
+{
+    [Fact]
+    public void MultiplierIsTheStreakBeforeEachTenthHitRaisesIt()
+    {
+        Rig rig = new Rig();
+        Wire.Set(rig.Ball, "comboStreak", 1);
+        Wire.Set(rig.Ball, "comboMax", 3);
+        int[] multipliers = new int[25];
+        for (int hit = 0; hit < multipliers.Length; hit++)
+        {
+            Call(rig.Ball, "CheckCombo");
+            multipliers[hit] = rig.Ball.comboMultiplier;
+        }
+        Assert.All(multipliers.Take(10), m => Assert.Equal(1, m));   // the tenth hit raises the streak, paid from the next
+        Assert.All(multipliers.Skip(10).Take(10), m => Assert.Equal(2, m));
+        Assert.Equal(3, rig.Ball.comboStreak);   // capped at comboMax
+        Assert.Equal(2, multipliers[24]);
+    }
+}
+
+[Collection("InProcess")]
 public class PowerUpRules : InProcess
 {
     [Fact]
