@@ -48,6 +48,7 @@ static class Program
                 Console.WriteLine("host: " + e.Message);
             }
         }
+        EngineHost.Quit();
     }
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

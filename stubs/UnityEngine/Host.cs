@@ -50,6 +50,9 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Runtime.Frame();
         }
 
+        /// <summary>Quitting: OnApplicationQuit goes to every active behaviour.</summary>
+        public static void Quit() { Runtime.Quit(); }
+
         /// <summary>Every object of the loaded scenes (and kept ones), in creation order.</summary>
         public static List<GameObject> LiveObjects() { return Runtime.LiveObjects(); }
     }

@@ -451,6 +451,11 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        internal static void Quit()
+        {
+            foreach (MonoBehaviour mb in Behaviours()) Message(mb, "OnApplicationQuit", null);
+        }
+
         /// <summary>Unloads the scene objects, builds the new scene, then OnLevelWasLoaded; Start follows next frame.</summary>
         internal static void LoadScene(Action build, int buildIndex, bool first)
         {
