@@ -391,7 +391,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && mb.enabledFlag && mb.awoken && !mb.destroyed) yield return mb;
+                    if (c is MonoBehaviour mb && mb.enabledFlag && mb.awoken && !mb.destroyed && go.activeInHierarchy) yield return mb;
                 }
             }
         }
