@@ -187,10 +187,7 @@ public static class HostAssets
     static void Particles(GameObject go)
     {
         go.AddComponent<ParticleSystem>();
-        if (go.GetComponent<ParticleSystemRenderer>() == null)
-        {
-            go.AddComponent<ParticleSystemRenderer>();
-        }
+        go.AddComponent<ParticleSystemRenderer>();
     }
 
     // ---- PhaseLevelHandler's sprites and prefabs ----
