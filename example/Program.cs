@@ -199,9 +199,10 @@ static class Program
         }
         if (SceneManager.GetActiveScene().name == "Game" && gm.paddle != null && gm.Ball != null)
         {
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} size {5} | ball ({1:F2}, {2:F2}) | time scale {3}{4}",
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "paddle x {0:F2} size {5} | ball ({1:F2}, {2:F2}) | time scale {3}{4}{6}",
                 gm.paddle.transform.position.x, gm.Ball.transform.position.x, gm.Ball.transform.position.y, Time.timeScale,
-                GameObject.Find("Tutorial UI") != null ? " | control hints shown" : "", gm.paddle_Size));
+                GameObject.Find("Tutorial UI") != null ? " | control hints shown" : "", gm.paddle_Size,
+                GameObject.Find("PauseScreen") != null ? " | pause screen shown" : ""));
             string clusters = "";
             foreach (Transform cluster in gm.Brick_Manager.transform)
             {

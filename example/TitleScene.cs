@@ -143,12 +143,12 @@ public static class TitleScene
         Img(paddlePowerUp, "PPowerupCoolDownFill");
         GameObject ballPowerUp = Img(ui, "BPowerupBG").gameObject;
         Img(ballPowerUp, "BPowerupCoolDownFill");
-        // 17: the pause screen, shown while playing and hidden while paused by Pause().
+        // 17: the pause screen, hidden while playing and shown while paused by Pause().
         if (ui.transform.childCount != 17)
         {
             throw new InvalidOperationException("Game_UI: the pause screen must be child 17, not " + ui.transform.childCount);
         }
-        Img(ui, "PauseScreen");
+        Img(ui, "PauseScreen").gameObject.SetActive(false);
 
         // The pause menu.
         Img(ui, "PauseFade").color = new Color(0, 0, 0, 0);

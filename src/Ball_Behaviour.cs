@@ -263,7 +263,7 @@ public class Ball_Behaviour : MonoBehaviour
             // Else if the ball's x temporary direction is greater than zero...
             else if (temp.x > 0)
             {
-                temp.x = Singleton<Game_Manager_Script>.instance.minBallSpeed;   // Make the ball go to the right
+                temp.x = (Singleton<Game_Manager_Script>.instance.minBallSpeed / 2);   // Make the ball go to the right
             }
         }
         // If the ball's y direction speed is a fourth of its minimum ball speed

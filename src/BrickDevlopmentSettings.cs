@@ -54,7 +54,7 @@ public class BrickDevlopmentSettings : MonoBehaviour {
             foreach (var item in StructurePooling.clusters) {
 
 
-                Vector2 scale = item.transform.lossyScale;
+                Vector3 scale = item.transform.lossyScale;
 
 
 

@@ -169,6 +169,9 @@ public class Brick_Control : MonoBehaviour {
 
     // When the brick is enabled, so we don't need to search on every single one
     void OnEnable() {
+        // Phase handler has info on the theme and so on
+        phaseLevelHandler = PhaseLevelHandler.instance;
+
         // Speed is set again on every enable except in phase 1, so pooled bricks pick up a reverse
         // or bonus change.
         if (gameManager.phases != 1) {
@@ -176,8 +179,6 @@ public class Brick_Control : MonoBehaviour {
         }
 
         hasDropped = false;
-        // Phase handler has info on the theme and so on
-        phaseLevelHandler = PhaseLevelHandler.instance;
 
         // Set the sprite according to the selected theme
         spriteRend = GetComponentInChildren<SpriteRenderer>();

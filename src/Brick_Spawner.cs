@@ -134,18 +134,17 @@ public class Brick_Spawner : MonoBehaviour {
         // Pick a random number from the list of available
         int index = UnityEngine.Random.Range(0, spawnablePrefabs.Count);
 
-        // The selected cluster formation prefab
-        GameObject nextSpawn = (GameObject)spawnablePrefabs[index];
+        // The selected cluster formation prefab, none if the theme has no cluster
+        GameObject nextSpawn = spawnablePrefabs.Count > 0 ? (GameObject)spawnablePrefabs[index] : null;
 
-        // Check if it's already active in the scene, so we won't duplicate one
-        while (nextSpawn.activeSelf) {
-            // Loops forever if every cluster of the theme is already active, and throws if the
-            // theme has none.
+        // Check if it's already active in the scene, so we won't duplicate one; if every cluster
+        // of the theme is already active, none is spawned this time.
+        while (nextSpawn != null && nextSpawn.activeSelf && spawnablePrefabs.Cast<GameObject>().Any(c => !c.activeSelf)) {
             index = UnityEngine.Random.Range(0, spawnablePrefabs.Count);
             nextSpawn = (GameObject)spawnablePrefabs[index];
         }
 
-        if (nextSpawn.activeSelf == false) {
+        if (nextSpawn != null && nextSpawn.activeSelf == false) {
 
             // Indiviually manage the parent pref
             foreach (Transform child in nextSpawn.transform) {
@@ -171,7 +170,7 @@ public class Brick_Spawner : MonoBehaviour {
             }
 
             // Set it's height between 3 and 5, because of the left and right sides, which lies right around 4 - 5 on the ball
-            nextSpawn.transform.position = new Vector3(transform.position.x, UnityEngine.Random.Range(3, 5), 0);
+            nextSpawn.transform.position = new Vector3(transform.position.x, UnityEngine.Random.Range(3, 6), 0);
         }
 
         // The bonus level uses this

@@ -39,6 +39,7 @@ public class Button_Slide_Script : MonoBehaviour {
                 
 
             Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
+            curPosition.x = Mathf.Clamp(curPosition.x, -1.65f, 1.65f);
             transform.position = curPosition;
         }
         else if (transform.position.x <= -1.65f)

@@ -133,6 +133,7 @@ public class Explosive_Brick_Control : MonoBehaviour {
     private void OnEnable() {
         if (sprite != null) {
             sprite.sprite = PhaseLevelHandler.instance.currentExplosion;
+            sprite.enabled = true;
         }
         if (thisCollider != null) {
             thisCollider.enabled = true;

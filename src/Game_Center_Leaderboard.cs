@@ -19,10 +19,9 @@ public class Game_Center_Leaderboard : MonoBehaviour {
             {
                 Debug.Log("==iOS GC authenticate Failed");
             }
+            // Called once sign-in has finished, so the score is sent when it succeeded.
+            GameOver();
         });
-        // Called right after Authenticate returns, not inside its callback, so if sign-in has not
-        // finished yet the score is not sent.
-        GameOver();
     }
 
     // Update is called once per frame

@@ -379,7 +379,7 @@ public class Game_Manager_Script : Singleton<Game_Manager_Script> {
         {
                 // Child 17 of the game UI is the pause screen, so the child order in the hierarchy
                 // must be kept.
-                Game_Assets.gameUI.transform.GetChild(17).gameObject.SetActive(true);//Pause Screen is active
+                Game_Assets.gameUI.transform.GetChild(17).gameObject.SetActive(false);//Pause Screen is unactive
                 Singleton<Game_Manager_Script>.instance.soundMngr.playPauseSFX();
                 UI_Mngr_Script.hideAdConfirmation();
                 UI_Mngr_Script.instructions.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
@@ -391,7 +391,7 @@ public class Game_Manager_Script : Singleton<Game_Manager_Script> {
             }
 		else //if Paused
 		{
-            Game_Assets.gameUI.transform.GetChild(17).gameObject.SetActive(false);//Pause Screen is unactive
+            Game_Assets.gameUI.transform.GetChild(17).gameObject.SetActive(true);//Pause Screen is active
             Singleton<Game_Manager_Script>.instance.soundMngr.playPauseSFX();
             UI_Mngr_Script.instructions.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
 

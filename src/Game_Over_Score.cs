@@ -170,6 +170,13 @@ public class Game_Over_Score : MonoBehaviour{
 		Singleton<Game_Manager_Script>.instance.progress = 0;
 		Singleton<Game_Manager_Script>.instance.numericScore = 0;
 		Singleton<Game_Manager_Script>.instance.displayNumericScore = 0;
+		// This game's power-ups are already in the totals, so Start must not add them again.
+		Singleton<Game_Manager_Script>.instance.gameAddLife = 0;
+		Singleton<Game_Manager_Script>.instance.gameBallFaster = 0;
+		Singleton<Game_Manager_Script>.instance.gameBallSlower = 0;
+		Singleton<Game_Manager_Script>.instance.gameFireBall = 0;
+		Singleton<Game_Manager_Script>.instance.gameLightning = 0;
+		Singleton<Game_Manager_Script>.instance.gamePaddleSizeUp = 0;
 		SceneManager.LoadScene("Game Over");
 	}
 

@@ -419,9 +419,11 @@ public class Game_UI_Manager : MonoBehaviour {
         pause.SetActive(visible);
         phaseImg.SetActive(visible);
         tutorialUI.SetActive(visible);
-        // Restart and home stay hidden; they appear only in the pause menu.
+        // Restart, home and the pause screen (child 17) stay hidden; they appear only in the
+        // pause menu.
         home.SetActive(false);
         restart.SetActive(false);
+        transform.GetChild(17).gameObject.SetActive(false);
         progressText.gameObject.SetActive(visible);
         phaseText.gameObject.SetActive(visible);
         ComboText.gameObject.SetActive(visible);
@@ -493,8 +495,8 @@ public class Game_UI_Manager : MonoBehaviour {
     {
         pausebutton.GetComponent<Image>().sprite = onPlay;
         Game_Assets.PauseFade.GetComponent<Image>().color = new Color(0, 0, 0, 0.29f);
-        // CrossFadeAlpha takes alpha on a 0 to 1 scale, so 128 fades to full opacity.
-        Game_Assets.Instructions.GetComponent<Image>().CrossFadeAlpha(128, 0.1f,false);
+        // CrossFadeAlpha takes alpha on a 0 to 1 scale, so 1 fades to full opacity.
+        Game_Assets.Instructions.GetComponent<Image>().CrossFadeAlpha(1, 0.1f,false);
         tapOutButton.SetActive(true);
         // Deactivating and then reactivating PauseText resets its state so it replays on each
         // pause.

@@ -99,7 +99,7 @@ public static class Input_Control_Handler
         // exactly on the split launches nothing.
         foreach(Touch singleTouch in Input.touches)
         {
-            if(Input.GetTouch(0).phase == TouchPhase.Began)
+            if(singleTouch.phase == TouchPhase.Began)
             {
                 if(singleTouch.position.x > Screen.width/2)
                 {

@@ -370,7 +370,7 @@ public class Paddle_Movement_Script : MonoBehaviour
 
         Destroy(t, 0.6f);
 
-        for (int i = 0; i < Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.childCount - 1; i++)
+        for (int i = 0; i < Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.childCount; i++)
         {
             // A brick only counts if it is active, within x of -10.7 to 10.7, and has y below 10.
             if (Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.GetChild(i).transform.position.x <= 10.7f)

@@ -341,11 +341,11 @@ public static class ParticlePoolingHandler
     }
 
     /// <summary>
-    /// timeCount is one static counter shared by every running timer, so overlapping timers add to
-    /// the same total and each one that finishes resets it to 0 for the rest.
+    /// Each running timer counts its own time, so overlapping timers don't cut each other short.
     /// </summary>
     public static IEnumerator turnEmitterOff(float time, GameObject turnOff)
     {
+        float timeCount = 0;
         while (timeCount < time)
         {
             timeCount += Time.deltaTime;
@@ -375,6 +375,11 @@ public static class ParticlePoolingHandler
         for (int i = 0; i < brickBreaks.Length; i++)
         {
             brickBreaks[i].SetActive(false);
+        }
+
+        for (int i = 0; i < crackedBreaks.Length; i++)
+        {
+            crackedBreaks[i].SetActive(false);
         }
 
         for (int i = 0; i < scoreNotifier.Length; i++)

@@ -142,6 +142,9 @@ public class PhaseLevelHandler : MonoBehaviour
             pointsForTransition = 25;
             transitionIncrement = 3;
             currentLevel = "Forest";
+            // A new game offers only the base themes again; the rest come back at phase 3.
+            levelVariations.Clear();
+            fillArrayListBackgrounds();
             brickSpawner = Game_Assets.brickSpawn.GetComponent<Brick_Spawner>();
             ballScript = Game_Assets.Ball.GetComponent<Ball_Behaviour>();
         }
@@ -264,6 +267,7 @@ public class PhaseLevelHandler : MonoBehaviour
         if (gameManager.phases % bonusLevelFreq == 0)
         {
             bonus = true;
+            reverse = false;
         }
         else
         {

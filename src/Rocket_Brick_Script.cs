@@ -77,6 +77,7 @@ public class Rocket_Brick_Script : MonoBehaviour {
 				tmpOnScore.GetComponent<On_Score_Spawn_Script>().resetAlpha();
 				tmpOnScore.transform.position = col.transform.position;
 				tmpOnScore.SetActive(true);
+				ParticlePoolingHandler.turnOffTimer(0.6f, tmpOnScore);
 			}
 			Game_Manager_Script.instance.progress += 100;
 		}

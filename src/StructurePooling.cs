@@ -48,8 +48,8 @@ public static class StructurePooling {
 	
 	public static IEnumerator turnEmitterOff (float time, GameObject turnOff)
 	{
-		// timeCount is static and shared by every running call, and it resets only when one call
-		// finishes.
+		// Each call counts its own time, so overlapping calls don't cut each other short.
+		float timeCount = 0f;
 		while (timeCount < time)
 		{
 			timeCount += Time.deltaTime;

@@ -19,9 +19,9 @@ public class UI_Effects : MonoBehaviour {
 
 	void Start () {
 
-		// Only x and y are copied, so the stored z is always 0; later scale and position resets
-		// use this z.
-		thisScale = new Vector3(transform.localScale.x, transform.localScale.y);
+		// The start scale keeps its z, so the reset in Update matches it; the stored position's z
+		// is always 0.
+		thisScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 		thisPosition = new Vector3(transform.localPosition.x, transform.localPosition.y);
 
 		// Hide image or text 
@@ -130,12 +130,11 @@ public class UI_Effects : MonoBehaviour {
 
 	/// Exit animations / Effects ///
 	public void FlyUp() {
-		// Two units below the start position, but written as a world position while the start
-		// value is local.
+		// Two units below the start position, which like the start value is local.
 		targetPosition = new Vector3(thisPosition.x, thisPosition.y - 2, thisPosition.z);
-		transform.position = targetPosition;
+		transform.localPosition = targetPosition;
 		print(transform.position.y);
-		iTween.MoveTo (gameObject, iTween.Hash("position", thisPosition, "delay", 0f, "time", 2f, "oncomplete", "onCompleteFromiTween", "easetype", iTween.EaseType.easeOutBounce));
+		iTween.MoveTo (gameObject, iTween.Hash("position", thisPosition, "islocal", true, "delay", 0f, "time", 2f, "oncomplete", "onCompleteFromiTween", "easetype", iTween.EaseType.easeOutBounce));
 	}
 
 	public void SwirlIn() {
@@ -154,7 +153,7 @@ public class UI_Effects : MonoBehaviour {
 		// don't stack into a bigger pop.
 		if (transform.localScale.x < targetScale.x || transform.localScale.y < targetScale.y)
 		{
-			iTween.PunchScale (gameObject, iTween.Hash("amount", targetScale, "time", 1f, "easetype", iTween.EaseType.linear));
+			iTween.PunchScale (gameObject, iTween.Hash("amount", targetScale - thisScale, "time", 1f, "easetype", iTween.EaseType.linear));
 		}
 	}
 }

@@ -103,7 +103,8 @@ public class iTween : MonoBehaviour
         tween.host = target;
         tween.kind = kind;
         tween.args = a;
-        tween.part = part;
+        // "islocal" moves in the parent's space.
+        tween.part = part == Part.Position && a.Contains("islocal") && Convert.ToBoolean(a["islocal"]) ? Part.LocalPosition : part;
         tween.mode = mode;
         tween.time = a.Contains("time") ? ToFloat(a["time"]) : 1f;
         tween.delay = a.Contains("delay") ? ToFloat(a["delay"]) : 0f;
