@@ -44,7 +44,7 @@ public class Rocket_Brick_Script : MonoBehaviour {
 				tmpOnScore.transform.position = col.transform.position - new Vector3(1.0f, 0.0f, 0.0f);
 				tmpOnScore.SetActive(true);
 
-				StartCoroutine(ParticlePoolingHandler.turnEmitterOff(0.6f, tmpOnScore));
+				ParticlePoolingHandler.turnOffTimer(0.6f, tmpOnScore);
 			 }
 
 			if (ParticlePoolingHandler.getComboNotifier() != null)
@@ -55,7 +55,7 @@ public class Rocket_Brick_Script : MonoBehaviour {
 				tmpOnScore.transform.position = col.transform.position + new Vector3(1.0f, 0.0f, 0.0f);
 				tmpOnScore.SetActive(true);
 
-				StartCoroutine(ParticlePoolingHandler.turnEmitterOff(0.6f, tmpOnScore));
+				ParticlePoolingHandler.turnOffTimer(0.6f, tmpOnScore);
 			}
 			
 

@@ -77,9 +77,9 @@ public class PlayJobs
         string[] paused = Screen.Shows(Host.Run(Screen.Start + "click PauseButton\npress Space\nwait 1\nshow\n"));
         Assert.Contains("ball (0.00, -4.05)", paused[0]);
 
-        // With seed 1 the first ball is lost about 4.7 s after the launch; a press at once and
+        // With seed 1 the first ball is lost about 3.4 s after the launch; a press at once and
         // 0.5 s later finds the ball not ready, one a second later launches it.
-        string[] respawn = Screen.Shows(Host.Run(Screen.Start + "press Space\nwait 4.75\nshow\npress Space\nwait 0.5\npress Space\nwait 0.3\nshow\nwait 0.5\npress Space\nwait 0.5\nshow\n"));
+        string[] respawn = Screen.Shows(Host.Run(Screen.Start + "press Space\nwait 3.45\nshow\npress Space\nwait 0.5\npress Space\nwait 0.3\nshow\nwait 0.5\npress Space\nwait 0.5\nshow\n"));
         Assert.Contains("lives 2", respawn[0]);
         Assert.Contains("ball (0.00, -4.05)", respawn[1]);
         Assert.True(Screen.Number(respawn[2], @"ball \([-\d.]+, ([-\d.]+)\)") > -3.5f, respawn[2]);
@@ -176,6 +176,7 @@ public class PhaseJobs
         Assert.Contains("TutorialText: EARN EXTRA\\nPOINTS", s[0]);
         Assert.DoesNotContain("ProgressText", s[0]);
         Assert.Contains("| bonus", s[0]);
+        Assert.DoesNotContain("| reverse", s[0]);   // phase 4 was reversed; the bonus is not
         Assert.Contains("BonusTimerText: 27", s[0]);
         foreach (string x in new[] { "-6.0", "0.0", "6.0" }) Assert.Contains("Cluster(Clone) x " + x + " ", s[0]);
         Assert.Contains("(world): +50", s[1]);
@@ -283,7 +284,7 @@ public class MenuJobs
         string[] s = Screen.Shows(Host.Run(Screen.Start + "press Space\nwait 0.5\nclick PauseButton\nshow\nslide MusicVol 0.3\nslide SFXVol 0.2\nshow\nwait 1\nshow\n" +
             "click PauseButton\nshow\nwait 1\nshow\nwait 1\nshow\nwait 1.5\nshow\n"));
         Assert.Contains("PauseText: PAUSED", s[0]);
-        Assert.Contains("time scale 0", s[0]);
+        Assert.Contains("time scale 0 | pause screen shown", s[0]);
         Assert.Contains("music forestMusic at 0.10", s[0]);
         Assert.Contains("music forestMusic at 0.30 | effects at 0.20", s[1]);
         Assert.Equal(Screen.Number(s[0], @"ball \(([-\d.]+),"), Screen.Number(s[2], @"ball \(([-\d.]+),"));
@@ -291,6 +292,7 @@ public class MenuJobs
         Assert.Contains("PauseCounter: 2", s[4]);
         Assert.Contains("PauseCounter: 1", s[5]);
         Assert.Contains("time scale 1", s[6]);
+        Assert.DoesNotContain("pause screen shown", s[6]);
         Assert.NotEqual(Screen.Number(s[2], @"ball \(([-\d.]+),"), Screen.Number(s[6], @"ball \(([-\d.]+),"));
     }
 
@@ -335,8 +337,10 @@ public class MenuJobs
         Assert.Contains("<HighScore>" + score + "</HighScore>", Save(data));
         Assert.Contains("<TotSpeedUp>2</TotSpeedUp>", Save(data));
 
-        string[] buttons = Screen.Shows(Host.Run(ToGameOver + "click ResetScoreButton\nwait 1\nshow\nclick ReplayButton\nwait 3\nshow\n"));
+        string resetData = Host.NewData();
+        string[] buttons = Screen.Shows(Host.Run(ToGameOver + "click ResetScoreButton\nwait 1\nshow\nclick ReplayButton\nwait 3\nshow\n", resetData));
         Assert.Contains("Your Numeric Score: 0", buttons[4]);
+        Assert.Contains("<TotSpeedUp>1</TotSpeedUp>", Save(resetData));   // the reloaded screen does not add the game again
         Assert.Contains("scene: Game", buttons[5]);
         Assert.Contains("TutorialText: TAP TO LAUNCH", buttons[5]);
     }

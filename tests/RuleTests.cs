@@ -329,7 +329,29 @@ public class PaddleBounceRules : InProcess
     }
 }
 
-// ---------- 5. Brick speed ----------
+[Collection("InProcess")]
+public class BallRules : InProcess
+{
+    [Fact]
+    public void NearlyVerticalBallIsPushedSidewaysByHalfItsSpeedEitherWay()
+    {
+        Rig rig = new Rig();
+        Rigidbody2D body = rig.Ball.gameObject.AddComponent<Rigidbody2D>();
+        Wire.Set(rig.Ball, "thisRigidBod", body);
+        rig.Gm.minBallSpeed = 8f;
+        float Pushed(float x)
+        {
+            body.velocity = new Vector2(x, 8f);
+            Call(rig.Ball, "checkBallConditions");
+            return body.velocity.x;
+        }
+
+        Assert.Equal(4f, Pushed(0.5f));
+        Assert.Equal(-4f, Pushed(-0.5f));
+    }
+}
+
+// ---------- 5. Bricks ----------
 
 [Collection("InProcess")]
 public class BrickSpeedRules : InProcess
@@ -352,6 +374,60 @@ public class BrickSpeedRules : InProcess
         brick.CheckPhaseType();
 
         Assert.Equal(speed, brick.speed);
+    }
+
+    [Fact]
+    public void ABrickFirstEnabledPastPhaseOneTakesThePhaseSpeedAndSprite()
+    {
+        Rig rig = new Rig();
+        rig.Gm.phases = 4;
+        rig.Phase.reverse = true;
+        rig.Phase.currentBlock = new Sprite("block", Vector2.one);
+        GameObject brick = Off("Brick", typeof(SpriteRenderer), typeof(Brick_Control));
+
+        brick.SetActive(true);
+
+        Assert.Equal(2, brick.GetComponent<Brick_Control>().speed);
+        Assert.Same(rig.Phase.currentBlock, brick.GetComponent<SpriteRenderer>().sprite);
+    }
+
+    [Fact]
+    public void AReusedExplosiveBrickIsSeenAgain()
+    {
+        new Rig();
+        GameObject brick = Off("Explosive Brick", typeof(SpriteRenderer), typeof(Explosive_Brick_Control));
+        Explosive_Brick_Control explosive = brick.GetComponent<Explosive_Brick_Control>();
+        explosive.sprite = brick.GetComponent<SpriteRenderer>();
+        brick.SetActive(true);
+        Set(explosive, ("exploding", true));
+        explosive.Explode();
+        Assert.False(explosive.sprite.enabled);
+
+        brick.SetActive(false);
+        brick.SetActive(true);
+
+        Assert.True(explosive.sprite.enabled);
+    }
+
+    [Fact]
+    public void NoClusterIsSpawnedWhenEveryOneOfTheThemeIsOutOrTheThemeHasNone()
+    {
+        Rig rig = new Rig();
+        Brick_Spawner spawner = Game_Assets.brickSpawn.GetComponent<Brick_Spawner>();
+        Set(spawner, ("spawnablePrefabs", new ArrayList()), ("phaseLevelHandler", rig.Phase), ("currentLevel", "Forest"));
+        GameObject[] parked = { new GameObject("Forest Cluster"), new GameObject("Forest Cluster") };
+        foreach (GameObject cluster in parked) cluster.transform.position = new Vector3(-3f, 4f, 0f);
+        StructurePooling.clusters = parked;
+
+        Assert.True(System.Threading.Tasks.Task.Run(() => spawner.spawnNewStruct()).Wait(5000), "the spawn never returned");
+        Assert.All(parked, c => Assert.Equal(-3f, c.transform.position.x));
+        Assert.True(spawner.IsInvoking("spawnNewStruct"));   // the next spawn is still on
+        spawner.cancelInvokes();
+
+        Set(spawner, ("currentLevel", "Space"));   // no Space cluster in the pool
+        spawner.spawnNewStruct();
+        Assert.True(spawner.IsInvoking("spawnNewStruct"));
+        spawner.cancelInvokes();
     }
 }
 
@@ -482,6 +558,24 @@ public class PowerUpRules : InProcess
         Assert.Null(rig.Sound.fireball.clip);
         Assert.Equal("none", rig.Ball.powerUpType);
     }
+
+    [Fact]
+    public void LightningClearsEveryClusterOnScreen()
+    {
+        Rig rig = new Rig();
+        rig.Paddle.Lightning = EngineHost.MakeAsset(new GameObject("Lightning", typeof(Animator)));
+        GameObject[] clusters = { Wire.Child(rig.Gm.Brick_Manager, "Cluster"), Wire.Child(rig.Gm.Brick_Manager, "Cluster") };
+        foreach (GameObject cluster in clusters)
+        {
+            cluster.transform.position = new Vector3(2f, 4f, 0f);
+            for (int i = 0; i < 3; i++) Wire.Child(cluster, "Brick");
+        }
+
+        rig.Paddle.lightning();
+
+        Assert.All(clusters, c => Assert.Equal(14f, c.transform.position.y));   // moved out of play
+        Assert.Equal(4, rig.Gm.progress);   // two a cluster: one per child but one
+    }
 }
 
 [Collection("InProcess")]
@@ -571,5 +665,75 @@ public class ConfirmationRules : InProcess
         Assert.Equal(1, rig.Gm.phases);
 
         Assert.Throws<KeyNotFoundException>(() => Yes(7));
+    }
+}
+
+// ---------- 7. Effects: notifier timers, UI effects ----------
+
+[Collection("InProcess")]
+public class EffectRules : InProcess
+{
+    [Fact]
+    public void OverlappingEmitterTimersEachRunTheirOwnTime()
+    {
+        new Rig();
+        EngineHost.Step();   // sets Time.deltaTime to one frame
+        foreach (Func<float, GameObject, IEnumerator> timer in new Func<float, GameObject, IEnumerator>[] { ParticlePoolingHandler.turnEmitterOff, StructurePooling.turnEmitterOff })
+        {
+            GameObject first = new GameObject("First"), second = new GameObject("Second");
+            IEnumerator a = timer(0.5f, first), b = null;
+            int firstOff = 0, secondOff = 0;
+            for (int frame = 1; frame <= 120; frame++)
+            {
+                if (frame == 16) b = timer(0.5f, second);   // a quarter second later
+                a.MoveNext();
+                b?.MoveNext();
+                if (firstOff == 0 && !first.activeSelf) firstOff = frame;
+                if (secondOff == 0 && !second.activeSelf) secondOff = frame;
+            }
+            Assert.InRange(firstOff, 30, 32);   // half a second each
+            Assert.InRange(secondOff, 45, 47);
+        }
+    }
+
+    [Fact]
+    public void RocketNotifiersAreTurnedOffAfterTheRocketIsGone()
+    {
+        Rig rig = new Rig();
+        rig.Gm.gameObject.SetActive(true);   // the game manager runs the notifier timers
+        GameObject Notifier(string name) => Off(name, typeof(TextMesh), typeof(On_Score_Spawn_Script));
+        GameObject[] scores = { Notifier("Score0"), Notifier("Score1") }, combos = { Notifier("Combo0") };
+        typeof(ParticlePoolingHandler).GetField("scoreNotifier", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, scores);
+        typeof(ParticlePoolingHandler).GetField("comboNotifier", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, combos);
+
+        GameObject rocket = new GameObject("Rocket", typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(Rocket_Brick_Script));
+        rocket.GetComponent<Rigidbody2D>().isKinematic = true;
+        rocket.GetComponent<Rocket_Brick_Script>().explosion = EngineHost.MakeAsset(new GameObject("Explosion"));
+        void Hit(string name, string tag, string parent)
+        {
+            GameObject other = Wire.Child(new GameObject(parent), name, typeof(BoxCollider2D));
+            other.tag = tag;
+            Collision2D col = new Collision2D();
+            typeof(Collision2D).GetProperty("collider").SetValue(col, other.GetComponent<BoxCollider2D>());
+            Call(rocket.GetComponent<Rocket_Brick_Script>(), "OnCollisionEnter2D", col);
+        }
+
+        Hit("Ball", "Ball", "Balls");          // launch: +300 and the combo
+        Hit("Brick", "Brick", "Cluster");      // +100
+        Hit("TopWall", "Untagged", "Walls");   // the rocket is removed at once
+        Assert.All(scores.Concat(combos), n => Assert.True(n.activeSelf));
+        EngineHost.Run(1f);
+
+        Assert.True(rocket == null);
+        Assert.All(scores.Concat(combos), n => Assert.False(n.activeSelf, n.name));
+    }
+
+    [Fact]
+    public void UiElementAtItsStartScaleKeepsIt()
+    {
+        GameObject element = new GameObject("Element", typeof(RectTransform), typeof(Image), typeof(UI_Effects));
+        element.transform.localScale = Vector3.one;
+        EngineHost.Run(1f);
+        Assert.Equal(Vector3.one, element.transform.localScale);
     }
 }
