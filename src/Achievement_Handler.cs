@@ -175,8 +175,8 @@ public class Achievement_Handler : MonoBehaviour
     public void ReadRolesAndNamesFromSave()
     {
         // Roles are split on '+' and names on ','. Entry i of each list forms one credit pair.
-        string[] rolesAndNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Roles").InnerXml.Split(Convert.ToChar("+"));
-        string[] personNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Names").InnerXml.Split(Convert.ToChar(","));
+        string[] rolesAndNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Roles").InnerXml.Split('+');
+        string[] personNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Names").InnerXml.Split(',');
         creditsText.text = string.Empty;
         // The loop follows the role count, so Names must have at least as many entries as Roles.
         // For example, 3 roles need 3 or more names, and extra names are ignored.

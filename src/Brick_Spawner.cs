@@ -79,7 +79,7 @@ public class Brick_Spawner : MonoBehaviour {
         // Get a random number to be used in the spawn call
         next = UnityEngine.Random.Range(1, 120);
         // These random values are rerolled every frame.
-        clusters = UnityEngine.Random.Range(1, (24));
+        clusters = UnityEngine.Random.Range(1, 24);
     }
 
     public void sortArray() {

@@ -30,12 +30,12 @@ public class CrateDrops : MonoBehaviour {
 
 
 
-        sprites[0] = (Game_Assets.ballFast);
-        sprites[1] = (Game_Assets.paddleBig);
-        sprites[2] = (Game_Assets.ballSlow);
-        sprites[3] = (Game_Assets.addLife);
-        sprites[4] = (Game_Assets.lightningBolt);
-        sprites[5] = (Game_Assets.fireball);
+        sprites[0] = Game_Assets.ballFast;
+        sprites[1] = Game_Assets.paddleBig;
+        sprites[2] = Game_Assets.ballSlow;
+        sprites[3] = Game_Assets.addLife;
+        sprites[4] = Game_Assets.lightningBolt;
+        sprites[5] = Game_Assets.fireball;
 
         print(Game_Manager_Script.instance.phases);
 

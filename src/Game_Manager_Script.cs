@@ -107,8 +107,8 @@ public class Game_Manager_Script : Singleton<Game_Manager_Script> {
         // uses it.
         base.Awake();
         // Hides the instructions right away: an alpha of 0 over 0 seconds is applied at once.
-        UnityEngine.GameObject.Find("Instructions").GetComponent<UnityEngine.UI.Image>().CrossFadeAlpha(0, 0, false);
-        UnityEngine.GameObject.Find("Instructions").GetComponentInChildren<UnityEngine.UI.Text>().CrossFadeAlpha(0, 0, false);
+        GameObject.Find("Instructions").GetComponent<Image>().CrossFadeAlpha(0, 0, false);
+        GameObject.Find("Instructions").GetComponentInChildren<Text>().CrossFadeAlpha(0, 0, false);
         Application.targetFrameRate = 60;
         // The save has to load here in Awake, before Start or any scene callback reads the unlock
         // flags.

@@ -62,7 +62,7 @@ public class Game_Over_Score : MonoBehaviour{
         // just compared and may have updated.
         Mixpanel.SendEvent(EventName, eventValue);
 
-		Singleton<Game_Manager_Script>.instance.soundMngr.musicPlayer.volume = (1f);
+		Singleton<Game_Manager_Script>.instance.soundMngr.musicPlayer.volume = 1f;
 		ReadRolesAndNamesFromSave();
     }
 

@@ -364,7 +364,7 @@ public class Paddle_Movement_Script : MonoBehaviour
 
         // The spawner is disabled for the whole clear and re-enabled at the end.
         Game_Assets.brickSpawn.SetActive(false);
-        GameObject t = Instantiate(Lightning, new Vector3(0f, 0f, 0f), Lightning.transform.rotation) as GameObject;
+        GameObject t = Instantiate(Lightning, new Vector3(0f, 0f, 0f), Lightning.transform.rotation);
         t.GetComponent<Animator>().SetTrigger("Lightning");
         gameManager.soundMngr.playLightningSound();
 

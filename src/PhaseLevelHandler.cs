@@ -370,7 +370,7 @@ public class PhaseLevelHandler : MonoBehaviour
             }
         }
 
-        GameObject backGround = (GameObject)Instantiate(levelToLoad, backGroundPosition, Quaternion.identity);
+        GameObject backGround = Instantiate(levelToLoad, backGroundPosition, Quaternion.identity);
         Game_Assets.currentBG = backGround;
 
         brickSpawner.sortArray();
@@ -479,7 +479,7 @@ public class PhaseLevelHandler : MonoBehaviour
 
         // Time.timeScale is 0.5 here, so this lasts about 1.5 real seconds.
         yield return new WaitForSeconds(0.75f);
-        GameObject tempNextPhase = Instantiate(nextPhase) as GameObject;
+        GameObject tempNextPhase = Instantiate(nextPhase);
         gameUI.ResetPhaseReports();
         ballScript.ResetProgressPrompt(); //This is needed
 
@@ -562,7 +562,7 @@ public class PhaseLevelHandler : MonoBehaviour
         Vector3 transitionStart = Camera.main.ScreenToWorldPoint(startPos);
         transitionStart.x += transitionPrefab.GetComponentInChildren<SpriteRenderer>().bounds.size.x / 2;
         transitionStart.z = 5;
-        transitionInWorld = Instantiate(transitionPrefab, new Vector3(0, 1, 0), transitionPrefab.transform.rotation) as GameObject;
+        transitionInWorld = Instantiate(transitionPrefab, new Vector3(0, 1, 0), transitionPrefab.transform.rotation);
         transitionSpriteRend = transitionInWorld.GetComponent<SpriteRenderer>();
         StartCoroutine(moveTransition());
 

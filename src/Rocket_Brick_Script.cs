@@ -65,7 +65,7 @@ public class Rocket_Brick_Script : MonoBehaviour {
 
 		if (col.gameObject.tag.Contains ("Brick") || col.gameObject.name == "Chest")
 		{
-			GameObject clone = (GameObject) Instantiate (explosion, col.transform.position, this.transform.rotation);
+			GameObject clone = Instantiate (explosion, col.transform.position, this.transform.rotation);
 			// The explosion effect is removed after 0.5 s.
 			Destroy (clone, 0.5f);
 			Destroy (col.gameObject);

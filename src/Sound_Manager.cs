@@ -339,7 +339,7 @@ public class Sound_Manager : MonoBehaviour {
 		// Starts silent and ramps linearly to the music slider value over 1 s. ignoretimescale
 		// lets the fade run while the game is paused.
 		musicPlayer.volume = 0f;
-		iTween.ValueTo (gameObject, iTween.Hash ("from", (int) 0, "to", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "time", 1f, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
+		iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "time", 1f, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
 	}
 
 	/// <summary>
@@ -365,12 +365,12 @@ public class Sound_Manager : MonoBehaviour {
 	public void fadeOut ()
 	{
 		// Starts from the slider value rather than the current volume, then falls to 0 over 1 s.
-		iTween.ValueTo (gameObject, iTween.Hash ("from", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "to", (int) 0, "time", 1, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
+		iTween.ValueTo (gameObject, iTween.Hash ("from", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "to", 0, "time", 1, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
 	}
 
 	public void fadeOut (float newVolume)
 	{
 		// Fades to newVolume instead of silence, over the same 1 s.
-		iTween.ValueTo (gameObject, iTween.Hash ("from", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "to", (float) newVolume, "time", 1, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
+		iTween.ValueTo (gameObject, iTween.Hash ("from", Game_Manager_Script.instance.UI_Mngr_Script.MusicVol.GetComponent<UnityEngine.UI.Slider>().value, "to", newVolume, "time", 1, "easetype", "linear", "onupdate", "changeValue", "ignoretimescale", true));
 	}
 }
