@@ -33,8 +33,7 @@ public class Game_Center_Leaderboard : MonoBehaviour {
     void GameOver()
 	{
 		string iOS_LeaderboardID = "com.me.myself.Leaderboard";
-		bool isAuthencited = Social.localUser.authenticated;
-		if( isAuthencited )
+		if( Social.localUser.authenticated )
 		{
 			// Sends progress, not numericScore, to the leaderboard.
 			Social.ReportScore(Singleton<Game_Manager_Script>.instance.progress, iOS_LeaderboardID, success => {

@@ -498,8 +498,7 @@ public class Game_Manager_Script : Singleton<Game_Manager_Script> {
 
     public GameObject instantiate(GameObject g)
     {
-        GameObject temp = Instantiate(g);
-        return temp;
+        return Instantiate(g);
     }
 
     /// <summary>

@@ -208,8 +208,7 @@ public class Game_UI_Manager : MonoBehaviour {
             if (timerNum >= 0)
             {
                 timerNum -= Time.deltaTime;
-                int timernuminteger = (int)timerNum;
-                timerCountdown.text = timernuminteger.ToString();
+                timerCountdown.text = ((int)timerNum).ToString();
             }
             else if (timerNum < 0)
             {
@@ -837,7 +836,7 @@ public class Game_UI_Manager : MonoBehaviour {
         int desiredTextLenth = 9; // Will need amending if maximum score rises above this
         string scoreStr = score.ToString();
         int numberOfZeros = desiredTextLenth - scoreStr.Length;
-        string paddedScoreStr = "" + null; //Add empty string to allow for appending;
+        string paddedScoreStr = ""; //Start from an empty string to allow for appending
 
         if (numberOfZeros >= 0)
         {

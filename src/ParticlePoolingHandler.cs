@@ -18,7 +18,6 @@ public static class ParticlePoolingHandler
     static GameObject speedUpEmitter;
     static GameObject slowDownEmitter;
     static GameObject resetSpeedEmitter;
-    static float timeCount;
     /// <summary>
     /// Pool sizes set how many effects of each kind can play at once, e.g. at most 7 brick breaks
     /// at the same moment.
@@ -353,7 +352,6 @@ public static class ParticlePoolingHandler
         }
 
         turnOff.SetActive(false);
-        timeCount = 0;
 
         yield return null;
     }

@@ -370,8 +370,7 @@ public class PhaseLevelHandler : MonoBehaviour
             }
         }
 
-        GameObject backGround = Instantiate(levelToLoad, backGroundPosition, Quaternion.identity);
-        Game_Assets.currentBG = backGround;
+        Game_Assets.currentBG = Instantiate(levelToLoad, backGroundPosition, Quaternion.identity);
 
         brickSpawner.sortArray();
         brickSpawner.bIteration = 0;

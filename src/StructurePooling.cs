@@ -7,7 +7,6 @@ using System.Collections;
 /// </summary>
 public static class StructurePooling {
 
-	static float timeCount;
 	static Brick_Spawner BrickSpawnScript = Game_Assets.brickSpawn.GetComponent<Brick_Spawner>();
 	/// <summary>
 	/// Two copies of each formation: formation i sits at slot i and slot Length+i. With 3
@@ -58,7 +57,6 @@ public static class StructurePooling {
 		}
 		
 		turnOff.SetActive(false);
-		timeCount = 0f;
 		yield return null;
 	}
 
