@@ -175,18 +175,18 @@ public class Achievement_Handler : MonoBehaviour
     public void ReadRolesAndNamesFromSave()
     {
         // Roles are split on '+' and names on ','. Entry i of each list forms one credit pair.
-        string[] rolesAndNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Roles").InnerXml.Split('+');
+        string[] roles = Game_Assets.saveData.DocumentElement.SelectSingleNode("Roles").InnerXml.Split('+');
         string[] personNames = Game_Assets.saveData.DocumentElement.SelectSingleNode("Names").InnerXml.Split(',');
         creditsText.text = string.Empty;
         // The loop follows the role count, so Names must have at least as many entries as Roles.
         // For example, 3 roles need 3 or more names, and extra names are ignored.
-        for (int i = 0; i < rolesAndNames.Length; i++)
+        for (int i = 0; i < roles.Length; i++)
         {
             creditsText.text += personNames[i] + "\n";
             // The text is uppercased after each append. Appending several times still gives the
             // same result as uppercasing once at the end.
             creditsText.text = creditsText.text.ToUpper();
-            creditsText.text += rolesAndNames[i] + "\n\n";
+            creditsText.text += roles[i] + "\n\n";
             creditsText.text = creditsText.text.ToUpper();
         }
     }

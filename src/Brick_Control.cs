@@ -19,7 +19,7 @@ public class Brick_Control : MonoBehaviour {
     private Game_Manager_Script gameManager = Game_Manager_Script.instance;
     private float skyChestSize = 0.215f;
     private float brickSize = 0.14f;
-    private float explosiveBrick = 0.6f;
+    private float explosiveBrickSize = 0.6f;
     /// <summary>
     /// Negative scrolls left (right-handed), positive scrolls right (reversed); zero keeps bonus
     /// bricks still.
@@ -161,7 +161,7 @@ public class Brick_Control : MonoBehaviour {
             tempSize = new Vector3(brickSize, brickSize, brickSize);
         }
         else if (this.gameObject.tag == "Explosive Brick") {
-            tempSize = new Vector3(explosiveBrick, explosiveBrick, explosiveBrick);
+            tempSize = new Vector3(explosiveBrickSize, explosiveBrickSize, explosiveBrickSize);
 
         }
         this.transform.localScale = tempSize;

@@ -7,14 +7,14 @@ using UnityEngine;
 public class CrateDrops : MonoBehaviour {
 
     /// <summary>
-    /// There are seven slots but only six are filled; x never reaches index 5 or 6.
+    /// There are seven slots but only six are filled; upgradeIndex never reaches 5 or 6.
     /// </summary>
     Sprite[] sprites = new Sprite[7];
 
 
 
 
-    private int x;
+    private int upgradeIndex;
     private int randomizer;
     private Ball_Behaviour ballScript;
     private SpriteRenderer thisRenderer;
@@ -42,36 +42,36 @@ public class CrateDrops : MonoBehaviour {
         // Phases 1 to 4 give 0 to 2, phases 5 and 6 give 0 to 3, and from phase 7 on 0 to 4, so
         // lightning appears only from phase 7.
         if (Game_Manager_Script.instance.phases < 5) {
-            x = UnityEngine.Random.Range(0, 3);
+            upgradeIndex = UnityEngine.Random.Range(0, 3);
         }
         else if (Game_Manager_Script.instance.phases < 7) {
-            x = UnityEngine.Random.Range(0, 4);
+            upgradeIndex = UnityEngine.Random.Range(0, 4);
 
         }
         else {
-            x = UnityEngine.Random.Range(0, 5);
+            upgradeIndex = UnityEngine.Random.Range(0, 5);
 
         }
 
 
         // If life
-        if (x == 3) {
+        if (upgradeIndex == 3) {
             Debug.Log("Should have been life, randomized!");
             // Range(1, 3) gives 1 or 2, so a rolled life is kept half the time and is otherwise
             // replaced by fast ball or big paddle.
             randomizer = UnityEngine.Random.Range(1, 3);
             if (randomizer == 2) {
-                x = 3;
+                upgradeIndex = 3;
             }
             else {
-                x = UnityEngine.Random.Range(0, 2);
+                upgradeIndex = UnityEngine.Random.Range(0, 2);
             }
 
         }
 
         
 
-        GetComponent<SpriteRenderer>().sprite = sprites[x];
+        GetComponent<SpriteRenderer>().sprite = sprites[upgradeIndex];
         // Destroyed after 5 seconds if it isn't caught.
         Destroy(gameObject, 5);
 

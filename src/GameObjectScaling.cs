@@ -31,7 +31,7 @@ public class GameObjectScaling : MonoBehaviour
     {
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" || UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Vertical")
         { 
-            gettGameObjects();
+            getGameObjects();
             scaleObjects();
         }
     }
@@ -40,7 +40,7 @@ public class GameObjectScaling : MonoBehaviour
     /// Reads the references that Game_Assets.loadGameAssets filled in, so that call has to run
     /// first for the new scene.
     /// </summary>
-    void gettGameObjects()
+    void getGameObjects()
     {
         leftWall = Game_Assets.leftWall;
         rightWall = Game_Assets.rightWall;

@@ -85,8 +85,8 @@ public static class Game_Assets {
     /// Folder prefixes; the loads below write out the full paths, so changing these constants does
     /// not move any load.
     /// </summary>
-    public const string path = "Prefabs/Particle_Effects/";
-    public const string path2 = "Prefabs/UI/";
+    public const string pathParticles = "Prefabs/Particle_Effects/";
+    public const string pathUI = "Prefabs/UI/";
     public const string pathUpgrade = "Prefabs/Upgrades/";
     public const string pathMaterial = "Materials/";
 
@@ -111,7 +111,7 @@ public static class Game_Assets {
     /// <summary>
     /// The save file holds XML even though it ends in .txt.
     /// </summary>
-    private static string doc = Application.persistentDataPath + "/saveData.txt";
+    private static string saveFilePath = Application.persistentDataPath + "/saveData.txt";
 
     /// <summary>
     /// Has to run after the "Game" scene is loaded. Find and FindGameObjectWithTag return null for
@@ -211,18 +211,18 @@ public static class Game_Assets {
         saveData.XmlResolver = null;
         // On first run, the default save bundled under Resources is copied to the persistent path
         // and then read back, so both branches load from the file.
-        if (File.Exists(doc))
+        if (File.Exists(saveFilePath))
         {
 
-            saveData.InnerXml = System.IO.File.ReadAllText(doc);
+            saveData.InnerXml = System.IO.File.ReadAllText(saveFilePath);
         }
         else
         {
             TextAsset textAsset = (TextAsset)Resources.Load("TextDoc/saveData");
             XmlDocument temp = new XmlDocument();   
             temp.LoadXml(textAsset.text);
-            File.WriteAllText(doc, temp.InnerXml);
-            saveData.InnerXml = System.IO.File.ReadAllText(doc);
+            File.WriteAllText(saveFilePath, temp.InnerXml);
+            saveData.InnerXml = System.IO.File.ReadAllText(saveFilePath);
         }
         // Fills the unlock flags straight away; this throws if the XML has no node with an
         // expected name.
@@ -257,7 +257,7 @@ public static class Game_Assets {
     /// </summary>
     public static void saveDataToFile()
     {
-        System.IO.File.WriteAllText(doc, saveData.InnerXml);
+        System.IO.File.WriteAllText(saveFilePath, saveData.InnerXml);
     }
 
     /// <summary>
@@ -269,8 +269,8 @@ public static class Game_Assets {
         TextAsset textAsset = (TextAsset)Resources.Load("TextDoc/saveData");
         XmlDocument temp = new XmlDocument();
         temp.LoadXml(textAsset.text);
-        File.WriteAllText(doc, temp.InnerXml);
-        saveData.InnerXml = System.IO.File.ReadAllText(doc);
+        File.WriteAllText(saveFilePath, temp.InnerXml);
+        saveData.InnerXml = System.IO.File.ReadAllText(saveFilePath);
         setBools();
     }
 }

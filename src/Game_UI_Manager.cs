@@ -833,9 +833,9 @@ public class Game_UI_Manager : MonoBehaviour {
         // Nine digits fit every non-negative int up to 999,999,999; a longer score is shown as
         // nine 9s rather than overflowing the field. Example: 4521 gives 5 zeros and "000004521".
         // A negative score counts its minus sign toward the length, so -45 becomes "000000-45".
-        int desiredTextLenth = 9; // Will need amending if maximum score rises above this
+        int desiredTextLength = 9; // Will need amending if maximum score rises above this
         string scoreStr = score.ToString();
-        int numberOfZeros = desiredTextLenth - scoreStr.Length;
+        int numberOfZeros = desiredTextLength - scoreStr.Length;
         string paddedScoreStr = ""; //Start from an empty string to allow for appending
 
         if (numberOfZeros >= 0)
@@ -848,7 +848,7 @@ public class Game_UI_Manager : MonoBehaviour {
         }
         else
         {
-            for (int i = 0; i < desiredTextLenth; i++)
+            for (int i = 0; i < desiredTextLength; i++)
             {
                 paddedScoreStr += "9";
             }

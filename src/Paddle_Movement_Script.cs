@@ -355,8 +355,8 @@ public class Paddle_Movement_Script : MonoBehaviour
     }
     public void lightning()
     {
-        int n = 0;
-        int j = 0;
+        int lightningScore = 0;
+        int childrenVisited = 0;
 
         // Increment game analytics
         gameManager.gameLightning++;
@@ -364,11 +364,11 @@ public class Paddle_Movement_Script : MonoBehaviour
 
         // The spawner is disabled for the whole clear and re-enabled at the end.
         Game_Assets.brickSpawn.SetActive(false);
-        GameObject t = Instantiate(Lightning, new Vector3(0f, 0f, 0f), Lightning.transform.rotation);
-        t.GetComponent<Animator>().SetTrigger("Lightning");
+        GameObject lightningEffect = Instantiate(Lightning, new Vector3(0f, 0f, 0f), Lightning.transform.rotation);
+        lightningEffect.GetComponent<Animator>().SetTrigger("Lightning");
         gameManager.soundMngr.playLightningSound();
 
-        Destroy(t, 0.6f);
+        Destroy(lightningEffect, 0.6f);
 
         for (int i = 0; i < Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.childCount; i++)
         {
@@ -387,13 +387,13 @@ public class Paddle_Movement_Script : MonoBehaviour
                             // cracked bricks give 2 points and 4 progress. Other bricks give 1
                             // point and 1 progress per child except one, so a brick with 4
                             // children gives 3.
-                            n += 500;
+                            lightningScore += 500;
                             Singleton<Game_Manager_Script>.instance.progress += 5;
 
                         }
                         else if (Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.GetChild(i).tag.Contains("Cracked"))
                         {
-                            n += 2;
+                            lightningScore += 2;
                             Singleton<Game_Manager_Script>.instance.progress += 4;
 
                         }
@@ -401,7 +401,7 @@ public class Paddle_Movement_Script : MonoBehaviour
                         {
                             for (int x = 0; x < Singleton<Game_Manager_Script>.instance.Brick_Manager.transform.GetChild(i).childCount - 1; x++)
                             {
-                                n += 1;
+                                lightningScore += 1;
                                 Singleton<Game_Manager_Script>.instance.progress += 1;
                             }
                         }
@@ -411,8 +411,8 @@ public class Paddle_Movement_Script : MonoBehaviour
                     }
                 }
             }
-            // j counts every visited child, not just the cleared ones.
-            j++;
+            // childrenVisited counts every visited child, not just the cleared ones.
+            childrenVisited++;
 
         }
 
@@ -422,7 +422,7 @@ public class Paddle_Movement_Script : MonoBehaviour
 
 
             on_score_spawn.SetActive(true);
-            on_score_spawn.GetComponent<TextMesh>().text = "+" + n;
+            on_score_spawn.GetComponent<TextMesh>().text = "+" + lightningScore;
 
             // The pooled popup is reset, placed at the origin and switched off after 0.6 s.
             on_score_spawn.GetComponent<On_Score_Spawn_Script>().resetAlpha();
@@ -435,13 +435,13 @@ public class Paddle_Movement_Script : MonoBehaviour
         // sets bonusBricks to 100.
         if (PhaseLevelHandler.instance.bonus)
         {
-            if (j > 0)
+            if (childrenVisited > 0)
             {
                 Game_Assets.brickSpawn.gameObject.GetComponent<Brick_Spawner>().bIteration = 0;
                 Game_Assets.brickSpawn.gameObject.GetComponent<Brick_Spawner>().CheckBonus();
                 gameManager.progress = 0;
                 PhaseLevelHandler.instance.bonusBricks = 100;
-                j = 0;
+                childrenVisited = 0;
             }
         }
         Game_Assets.brickSpawn.SetActive(true);

@@ -135,7 +135,7 @@ public static class ParticlePoolingHandler
     /// <summary>
     /// Returns an object to its pool: parked off screen and inactive, which marks it free again.
     /// </summary>
-    private static void movePartclsOffScrn(GameObject g)
+    private static void moveParticlesOffScreen(GameObject g)
     {
         g.transform.position = offScreenPosition;
         g.SetActive(false);

@@ -10,7 +10,7 @@ public class ScrollnStuff : MonoBehaviour {
 	float defaultSpeed;
 	float offset;
 	SpriteRenderer connectedSprite;
-	Vector3 screenPostion;
+	Vector3 screenPosition;
 	[SerializeField] GameObject parent;
 	[SerializeField] GameObject scrollingFriend;
 	bool oneTimeSpawn;
@@ -28,7 +28,7 @@ public class ScrollnStuff : MonoBehaviour {
 	{
 		phaseHandler = PhaseLevelHandler.instance;
 		connectedSprite = GetComponent<SpriteRenderer> ();
-		screenPostion = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0f, 0f));
+		screenPosition = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0f, 0f));
 		// World position of the screen's left edge, the point where a tile counts as gone.
 		deleteOldBG = Camera.main.ScreenToWorldPoint (new Vector3 (0f, 0f, 0f));
 		oneTimeSpawn = false;
