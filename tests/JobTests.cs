@@ -22,7 +22,7 @@ static class Screen
     public const string Start = "click StartButton\nwait 4\n";
 }
 
-// ---------- issue 4: play ----------
+// ---------- play ----------
 
 public class PlayJobs
 {
@@ -141,7 +141,7 @@ public class PlayJobs
     }
 }
 
-// ---------- issue 5: phases, the bonus phase, power-ups ----------
+// ---------- phases, the bonus phase, power-ups ----------
 
 public class PhaseJobs
 {
@@ -225,7 +225,7 @@ public class PhaseJobs
     }
 }
 
-// ---------- issue 6: lives, menus, screens, analytics ----------
+// ---------- lives, menus, screens, analytics ----------
 
 public class MenuJobs
 {
