@@ -128,7 +128,6 @@ public class AdManager : MonoBehaviour, IRevMobListener {
         // Turning the object off and on again restarts its Animator before the Paused flag is set.
         Game_Assets.Instructions.SetActive(true);
         Game_Assets.Instructions.GetComponent<Animator>().SetBool("Paused", true);
-        Singleton<Game_Manager_Script>.instance.lives = Singleton<Game_Manager_Script>.instance.lives;
         Singleton<Game_Manager_Script>.instance.ballScript.respawn();
     }
 

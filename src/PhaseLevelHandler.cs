@@ -502,10 +502,6 @@ public class PhaseLevelHandler : MonoBehaviour
             {
                 pointsForTransition = tempPointsForTransition;
             }
-            else
-            {
-                pointsForTransition = pointsForTransition;
-            }
             gameUI.progressBarSlider.maxValue = pointsForTransition;
             gameUI.HideScore(true);
             gameUI.HideBonusTimer();
